@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using MongoDB.Bson;
+using MongoDB.Bson.IO;
+using MongoDB.Bson.Serialization;
+
+namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
+{
+    public class StructBsonSerializer : IBsonSerializer
+    {
+        private Dictionary<String, FieldInfo[]> types = new Dictionary<string, FieldInfo[]>();
+        private readonly object lockobject = new object();
+
+        public void Serialize(BsonWriter bsonWriter, Type nominalType, object value, IBsonSerializationOptions options)
+        {
+            //Prüfen ob nullable
+            var underlyingtype = Nullable.GetUnderlyingType(nominalType);
+            if (underlyingtype != null)
+            {
+                //Enum ! da ein Enum bei GetFields auch das backing Field enum_value__ liefert
+                GetFields(nominalType);
+                
+                var propfields = GetFields(nominalType);
+                if(propfields.Count() == 2 && propfields[1].Name.ToLower() == "value")
+                {
+                    //Nullable Type
+                    var valueProp = nominalType.GetProperty("Value");
+                    var props = nominalType.GetProperties();
+                    var internalvalue = valueProp.GetValue(value,null);
+
+                    if (internalvalue == null)
+                    {
+                        bsonWriter.WriteNull();
+                        return;
+                    }
+
+                    Serialize(bsonWriter, internalvalue.GetType(), internalvalue, options);
+                    return;
+                }
+            }
+
+            FieldInfo[] fields = GetFields(nominalType);
+
+            bsonWriter.WriteStartDocument();
+
+            foreach (var fieldInfo in fields)
+            {
+                bsonWriter.WriteName(fieldInfo.Name);
+                try
+                {
+                    BsonSerializer.Serialize(bsonWriter, fieldInfo.FieldType, fieldInfo.GetValue(value));
+                }
+                catch (Exception ex)
+                {
+                    throw ex;
+                }
+                
+            }
+
+            bsonWriter.WriteEndDocument();
+        }
+
+        public object Deserialize(BsonReader bsonReader, Type nominalType, Type actualType,IBsonSerializationOptions options)
+        {
+            var retObj = Activator.CreateInstance(actualType);
+
+            bsonReader.ReadStartDocument();
+            
+            while (bsonReader.ReadBsonType() != BsonType.EndOfDocument)
+            {
+                var elementName = bsonReader.ReadName();
+
+                var field = actualType.GetField(elementName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic);
+
+                if (field != null) //ignore unknown types ! -> für Versionsunterschiede
+                {
+                    var value = BsonSerializer.Deserialize(bsonReader, field.FieldType);
+                    field.SetValue(retObj, value);
+                }
+            }
+
+            bsonReader.ReadEndDocument();
+
+            return retObj;
+
+        }
+
+        private FieldInfo[] GetFields(Type nominalType)
+        {
+            lock (lockobject)
+            {
+                if (types.ContainsKey(nominalType.Name))
+                    return types[nominalType.Name];
+
+                return AddFieldsToCollection(nominalType);
+            }
+        }
+
+        private FieldInfo[] AddFieldsToCollection(Type nominalType)
+        {
+            List<FieldInfo> retList = new List<FieldInfo>();
+           
+            var nominalTypeFields = nominalType.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var field in nominalTypeFields)
+            {
+                if(!field.IsNotSerialized)
+                    retList.Add(field);
+            }
+
+            types.Add(nominalType.Name, retList.ToArray());
+
+            return GetFields(nominalType);
+        }
+
+        private FieldInfo GetField(Type nominalType, String fieldname)
+        {
+            lock (lockobject)
+            {
+                if (!types.ContainsKey(nominalType.Name))
+                {
+                    AddFieldsToCollection(nominalType);
+                }
+
+                var fields = GetFields(nominalType);
+
+                foreach (var fieldInfo in fields)
+                {
+                    if (fieldInfo.Name == fieldname)
+                        return fieldInfo;
+                }
+
+                throw new KeyNotFoundException(string.Format("Cannot find fieldname {0} from type {1}", fieldname, nominalType.Name));
+            }
+        }
+
+        public object Deserialize(BsonReader bsonReader, Type nominalType, IBsonSerializationOptions options)
+        {
+            return Deserialize(bsonReader, nominalType, nominalType, options);
+        }
+
+        public bool GetDocumentId(object document, out object id, out Type nominalType, out IIdGenerator generator)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void SetDocumentId(object document, object id)
+        {
+            throw new NotSupportedException();
+        }
+
+        public IBsonSerializationOptions GetDefaultSerializationOptions()
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace At.Soldera.Sms2.Shared.DynamicObjects.Auditing
+{
+    internal class Interfaces
+    {
+    }
+}

@@ -10,7 +10,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Extensions
         {
             switch (auditCategory)
             {
-                case EnumAuditCategories.None:
+                case EnumAuditCategories.Undefined:
                     return "none";
 
                 case EnumAuditCategories.ReportEvaluated:

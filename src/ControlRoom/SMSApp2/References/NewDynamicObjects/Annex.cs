@@ -1018,12 +1018,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 else if (xElement.Name == "status")
                 {
                     uint result;
-                    returnValue.Status = (RecordingEntryStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingEntryStatus.Unknown);
+                    returnValue.Status = (RecordingEntryStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingEntryStatus.Invalid);
                 }
                 else if (xElement.Name == "recordingstate")
                 {
                     uint result;
-                    returnValue.RecordingState = (RecordingStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingStatus.Unknown);
+                    returnValue.RecordingState = (RecordingStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingStatus.Invalid);
                 }
                 else if (xElement.Name == "streamid")
                 {
@@ -1158,12 +1158,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 else if (xElement.Name == "status")
                 {
                     uint result;
-                    detail.Status = (RecordingEntryStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingEntryStatus.Undefined);
+                    detail.Status = (RecordingEntryStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingEntryStatus.Invalid);
                 }
                 else if (xElement.Name == "recordingstate")
                 {
                     uint result;
-                    detail.RecordingState = (RecordingStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingStatus.Undefined);
+                    detail.RecordingState = (RecordingStatus)(uint.TryParse(xElement.Value, out result) ? (byte)result : (byte)RecordingStatus.Invalid);
                     detail.ResetStatusChangedFlag();
                 }
                 else if (xElement.Name == "isbos")

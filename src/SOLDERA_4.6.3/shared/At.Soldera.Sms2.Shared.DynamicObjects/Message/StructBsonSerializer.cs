@@ -13,8 +13,17 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         private Dictionary<String, FieldInfo[]> types = new Dictionary<string, FieldInfo[]>();
         private readonly object lockobject = new object();
 
-        public void Serialize(BsonWriter bsonWriter, Type nominalType, object value, IBsonSerializationOptions options)
+        public StructBsonSerializer(Type valueType)
         {
+            this.ValueType = valueType;
+        }
+
+        public Type ValueType { get; private set; }
+
+        public void Serialize(BsonSerializationContext context, BsonSerializationArgs args, object value)
+        {
+            var bsonWriter = context.Writer;
+            var nominalType = args.NominalType;
             //Prüfen ob nullable
             var underlyingtype = Nullable.GetUnderlyingType(nominalType);
             if (underlyingtype != null)
@@ -36,7 +45,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
                         return;
                     }
 
-                    Serialize(bsonWriter, internalvalue.GetType(), internalvalue, options);
+                    Serialize(context, new BsonSerializationArgs(internalvalue.GetType(), false, false), internalvalue);
                     return;
                 }
             }
@@ -62,8 +71,10 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             bsonWriter.WriteEndDocument();
         }
 
-        public object Deserialize(BsonReader bsonReader, Type nominalType, Type actualType,IBsonSerializationOptions options)
+        public object Deserialize(BsonDeserializationContext context, BsonDeserializationArgs args)
         {
+            var bsonReader = context.Reader;
+            var actualType = args.NominalType;
             var retObj = Activator.CreateInstance(actualType);
 
             bsonReader.ReadStartDocument();
@@ -135,22 +146,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             }
         }
 
-        public object Deserialize(BsonReader bsonReader, Type nominalType, IBsonSerializationOptions options)
-        {
-            return Deserialize(bsonReader, nominalType, nominalType, options);
-        }
-
         public bool GetDocumentId(object document, out object id, out Type nominalType, out IIdGenerator generator)
         {
             throw new NotSupportedException();
         }
 
         public void SetDocumentId(object document, object id)
-        {
-            throw new NotSupportedException();
-        }
-
-        public IBsonSerializationOptions GetDefaultSerializationOptions()
         {
             throw new NotSupportedException();
         }

@@ -13,9 +13,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
     using At.Soldera.Sms2.Shared.DynamicObjects.Annexes;
     using At.Soldera.Sms2.Shared.DynamicObjects.Element;
     using At.Soldera.Sms2.Shared.Utils.Extensions;
-    using At.Soldera.Sms2.Shared.Utils.Xml;
-
-    using MessageCode = At.Soldera.Sms2.Shared.DynamicObjects.Element.MessageCode;
 
     /// <summary>
     /// State information of a device after an event was handled. Since device sets are handled
@@ -36,7 +33,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         private static int currentseqno = 0;
         private static bool currentseqnoinitialised = false;
 
-        private MessageCode messageCode = null;
+        private MessageCode messageCode;
         private MetaStatusBits metaStatus;
 
         private EventId eventId;
@@ -353,7 +350,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             {
                 if (this.initiationData == null)
                 {
-                    this.initiationData = new InitiationData(null, value);
+                    this.initiationData = new InitiationData(null, value, (DateTimeWithTimeZoneInfo?)null);
                 }
                 else
                 {

@@ -246,6 +246,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         ChangableBySetMsbBySsd = DownlinksDisabled | AllOfByte3And4,
 
         [EnumMember]
+        MaskForNonBits = 0x80000E0000000000,
+
+        [EnumMember]
         All = 0x7FFFFFFFFFFFFFFF
         
     } //enum MetaStatusBits

@@ -15,7 +15,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Extensions
         /// <returns></returns>
         public static SmsObjectId ParseSmsObjectId(this string id, char splitter = '-')
         {
-            var splitted = id.Trim("{}".ToArray()).Split(splitter);
+            var splitted = id.Trim("{}".ToArray()).Split(new[] { splitter }, 6);
             return new SmsObjectId(
                 int.Parse(splitted[0]),
                 int.Parse(splitted[1]),

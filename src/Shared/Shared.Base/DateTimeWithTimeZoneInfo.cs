@@ -2,14 +2,18 @@ namespace At.Soldera.Sms2.Shared.Base
 {
     using System;
     using System.Globalization;
+    using System.Xml;
+    using System.Xml.Schema;
+    using System.Xml.Serialization;
 
     /// <summary>
     /// A point in time together with the time zone it was taken in.
     /// The instant is kept as UTC ticks, the zone by its id, so that the value is written and read
     /// field by field (see StructBsonSerializer) and compares equal across machines in any time zone.
+    /// As XML (e.g. an array of them in an Annex) it is its transfer string.
     /// </summary>
     [Serializable]
-    public struct DateTimeWithTimeZoneInfo : IEquatable<DateTimeWithTimeZoneInfo>, IFormattable
+    public struct DateTimeWithTimeZoneInfo : IEquatable<DateTimeWithTimeZoneInfo>, IFormattable, IXmlSerializable
     {
         private const char TransferSeparator = ';';
 
@@ -212,6 +216,21 @@ namespace At.Soldera.Sms2.Shared.Base
         public override string ToString()
         {
             return this.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture) + " " + this.TimeZone.Id;
+        }
+
+        public XmlSchema GetSchema()
+        {
+            return null;
+        }
+
+        public void ReadXml(XmlReader reader)
+        {
+            this = FromTransferStringWithException(reader.ReadElementContentAsString());
+        }
+
+        public void WriteXml(XmlWriter writer)
+        {
+            writer.WriteString(this.ToTransferString());
         }
 
         public string ToString(string format, IFormatProvider formatProvider)

@@ -591,7 +591,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
             {
                 foreach (var det in value.Details)
                 {
-                    AddRecordingDetail(doc, contentElement, det);
+                    AddRecordingDetail(doc, contentElement.AppendChild(doc.CreateElement("details")), det);
                 }
             }
         }
@@ -599,8 +599,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
         private static void AddRecordingDetail(
             XmlDocument doc, XmlNode contentElement, RecordingDetail value)
         {
-            var details = doc.CreateElement("details");
-            contentElement.AppendChild(details);
+            var details = contentElement;
 
             if (value.Segment != null)
             {
@@ -1276,7 +1275,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
         public bool HasSmsObjectId(string path)
         {
             return GetSmsObjectId(path) != DefaultSmsObjectId
-                || GetSmsObjectId(path) != null;
+                && GetSmsObjectId(path) != null;
         }
 
         /// <summary>
@@ -1308,7 +1307,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
         public bool HasEvent(string path)
         {
             return GetEvent(path) != DefaultSmsEvent
-                || GetSmsObjectId(path) != null;
+                && GetSmsObjectId(path) != null;
         }
 
         /// <summary>
@@ -1369,7 +1368,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
         /// <returns><c>true</c> if [has user comment] [the specified path]; otherwise, <c>false</c>.</returns>
         public bool HasUserComment(string path)
         {
-            return GetUserComment(path) != DefaultUserComment || GetSmsObjectId(path) != null;
+            return GetUserComment(path) != DefaultUserComment && GetSmsObjectId(path) != null;
         }
 
         /// <summary>

@@ -270,6 +270,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
 
 					if (reset)
 					{
+						ResetMetaStatusBit(MetaStatusBits.FollowupNotification);
 						if (resetSeenAtFollowUp)
 						{
 							// reset seen flag

@@ -98,7 +98,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             this.CauseUnit = causeunit;
             this.CauseName = string.Empty;
             this.sink = isbos ? bossink : sink;
-            this.bosSink = isbos ? bossink : null;
+            this.bosSink = bossink;
             this.nonBosSink = sink;
             this.CauseGenerator = causegen;
             this.status = isbos ? bossink != null && bossink != RecordingDetail.DummySegment ? RecordingEntryStatus.Ok : RecordingEntryStatus.SegmentMissing : sink != null && sink != RecordingDetail.DummySegment ? RecordingEntryStatus.Ok : RecordingEntryStatus.SegmentMissing;

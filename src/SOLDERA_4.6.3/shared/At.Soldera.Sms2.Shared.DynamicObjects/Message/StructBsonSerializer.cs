@@ -37,7 +37,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
                     //Nullable Type
                     var valueProp = nominalType.GetProperty("Value");
                     var props = nominalType.GetProperties();
-                    var internalvalue = valueProp.GetValue(value,null);
+                    var internalvalue = value == null ? null : valueProp.GetValue(value,null);
 
                     if (internalvalue == null)
                     {
@@ -74,7 +74,13 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         public object Deserialize(BsonDeserializationContext context, BsonDeserializationArgs args)
         {
             var bsonReader = context.Reader;
-            var actualType = args.NominalType;
+            var actualType = Nullable.GetUnderlyingType(args.NominalType) ?? args.NominalType;
+            if (bsonReader.GetCurrentBsonType() == BsonType.Null)
+            {
+                bsonReader.ReadNull();
+                return null;
+            }
+
             var retObj = Activator.CreateInstance(actualType);
 
             bsonReader.ReadStartDocument();
@@ -89,6 +95,10 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
                 {
                     var value = BsonSerializer.Deserialize(bsonReader, field.FieldType);
                     field.SetValue(retObj, value);
+                }
+                else
+                {
+                    bsonReader.SkipValue();
                 }
             }
 

@@ -161,6 +161,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Equal(
                 new[] { new KeyValuePair<string, string>("annex.a.b", "3"), new KeyValuePair<string, string>("annex.c", "x") },
                 copy.TagValues);
+
+            var incident = Annex.Create("incident").AddValue("incidentNo", 4711).AddValue("site", 7);
+            Assert.Equal(4711, incident.GetAnnexValue<int>("incidentNo"));
+            Assert.Equal(4711, incident.GetAnnexValue<int>("incident/incidentNo"));
+            Assert.Equal(4711, incident.GetAnnexValue<int>("/incident/incidentNo"));
+            Assert.Equal(7, incident.GetAnnexValue<int>("site"));
         }
 
         [Fact]

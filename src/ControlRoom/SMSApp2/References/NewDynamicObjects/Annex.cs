@@ -1614,7 +1614,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 }
 
                 string xpath;
-                if (path == "*" || !string.IsNullOrEmpty(rootXmlTagname) && path.StartsWith(this.rootXmlTagname, StringComparison.InvariantCultureIgnoreCase))
+                if (path == "*" || !string.IsNullOrEmpty(rootXmlTagname) && (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase))
                 {
                     xpath = "/" + path;
                 }

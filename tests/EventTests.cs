@@ -98,6 +98,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             var comment = new UserComment("on my way", new InitiationData(User));
             var copy = new UserComment(comment);
             Assert.Equal(comment, copy);
+            Assert.Single(new HashSet<UserComment> { comment, copy });
             Assert.NotSame(comment.InitiationData, copy.InitiationData);
             Assert.NotEqual(comment, new UserComment("on my way", null));
             Assert.NotEqual(comment, new UserComment("done", comment.InitiationData));

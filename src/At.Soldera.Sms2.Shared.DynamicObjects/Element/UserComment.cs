@@ -113,7 +113,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
         [SuppressMessage("Microsoft.Usage", "CA2231:OverloadOperatorEqualsOnOverridingValueTypeEquals")]
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Hashing.Hash(this.CommentString, this.InitiationData);
         }
 
         /// <summary>

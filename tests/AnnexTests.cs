@@ -2,6 +2,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using At.Soldera.Sms2.Shared.Base;
@@ -70,6 +71,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.True(annex.GetAnnexValue<bool>("/annex/a/flag"));
             Assert.Equal(ActionType.ActionMessage, annex.GetAnnexValue<ActionType>("a.kind"));
             Assert.Equal(Noon, annex.GetDateTimeWithTimeZoneInfo("a.time"));
+            Assert.Equal(Noon, annex.GetDateTimeWithTimeZoneInfo("/annex/a/time", Annex.DefaultDateValue.ThrowException));
             Assert.Equal(Noon, annex.GetAnnexValue<DateTimeWithTimeZoneInfo?>("a.time"));
             Assert.Equal(new[] { 1, 2, 3 }, annex.GetAnnexValues<int>("list.numbers"));
             Assert.Equal(new[] { ActionType.ActionObject, ActionType.ActionMessage }, annex.GetAnnexValues<ActionType>("list.kinds"));
@@ -78,6 +80,21 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Equal(110, annex.GetAnnexValue<int>("list.contacts.Phone"));
             Assert.True(annex.HasAnnexValue<int>("a.number"));
             Assert.False(annex.TryGetAnnexValue("a.missing", out int missing));
+
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                var ratios = RoundTrip(Annex.Create("annex").AddValue("ratio", 1.5).AddValue("ratios", new[] { 2.5 }));
+                Assert.Equal(1.5, ratios.GetAnnexValue<double>("ratio"));
+                Assert.Equal(new[] { 2.5 }, ratios.GetAnnexValues<double>("ratios"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
@@ -149,6 +166,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             annex.AddValue("a.b", 2);
             Assert.Equal(new[] { 1, 2 }, annex.GetAnnexValues<int>("a.b"));
 
+            annex.SetAnnexValue("annex.a.b", 4);
+            Assert.Equal(new[] { 4 }, annex.GetAnnexValues<int>("a.b"));
             annex.SetAnnexValue("a.b", 3);
             Assert.Equal(new[] { 3 }, annex.GetAnnexValues<int>("a.b"));
 
@@ -179,6 +198,10 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.False(annex.ContainsAnnex(Annex.FromValues(new Dictionary<string, object> { { "a.b", 2 } })));
             Assert.False(annex.ContainsAnnex(Annex.FromValues(new Dictionary<string, object> { { "d", 1 } })));
             Assert.False(annex.ContainsAnnex(Annex.FromValues(new Dictionary<string, object> { { "a.b", 1 } }, "other")));
+
+            var listed = Annex.Create("annex").AddValue("a", 1).AddValue("a", 2);
+            Assert.True(listed.ContainsAnnex(Annex.Create("annex").AddValue("a", 1)));
+            Assert.False(Annex.Create("annex").AddValue("a", 1).ContainsAnnex(listed));
         }
 
         [Fact]
@@ -202,6 +225,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Throws<ArgumentException>(() => Annex.Create("annex").AddValue("a", DateTime.Now));
             Assert.Throws<ArgumentException>(() => Annex.Create("annex").GetAnnexValue<DateTime>("a"));
             Assert.Contains("<a>", Annex.Create("annex", true).AddValue("a", DateTime.Now).ToXmlString());
+            var time = new DateTime(2026, 12, 10, 12, 0, 0);
+            Assert.Equal(time, Annex.Create("annex", true).AddValue("a", time).GetAnnexValue<DateTime>("a"));
         }
 
         [Fact]
@@ -211,6 +236,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
 
             Assert.Equal("RollCallEntry [<10600001/11/1/2/3/cam-7>, 2026-12-10 12:00:00, 30 (2026-12-10 12:00:30)] (reliable)", entry.ToString());
             Assert.Equal(entry, new RollCallEntry(Camera(), Noon + TimeSpan.FromHours(1), 0, Noon, true));
+            Assert.Single(new HashSet<RollCallEntry> { entry, new RollCallEntry(Camera(), Noon + TimeSpan.FromHours(1), 0, Noon, true) });
             Assert.NotEqual(entry, new RollCallEntry(Camera(4), Noon, 30, Noon, false));
         }
     }

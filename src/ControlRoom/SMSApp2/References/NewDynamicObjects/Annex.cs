@@ -1517,7 +1517,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 }
 
                 var xpath = "/" + this.rootXmlTagname + "/" + path;
-                if (path == "*")
+                if (path == "*" || (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase))
                 {
                     xpath = "/" + path;
                 }
@@ -1702,6 +1702,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                             yield return (T)(object)returnValue;
                             continue;
                         }
+                        if (typeof(T) == typeof(DateTime))
+                        {
+                            yield return (T)(object)DateTime.ParseExact(node.Value, "s", CultureInfo.InvariantCulture);
+                            continue;
+                        }
                     }
                 }
             }
@@ -1782,7 +1787,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                     foreach (var element in ((IEnumerable)value))
                     {
                         var contentElement = this.GetContentElement(path, doc);
-                        contentElement.AppendChild(doc.CreateTextNode(element is bool ? element.ToString().ToLower() : element.ToString()));
+                        contentElement.AppendChild(doc.CreateTextNode(element is bool ? element.ToString().ToLower() : Convert.ToString(element, CultureInfo.InvariantCulture)));
                         this.xmlTree = doc.ToXDocument();
                         doc = this.xmlTree.ToXmlDocument();
                     }
@@ -1875,7 +1880,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                     }
                     else
                     {
-                        contentElement.AppendChild(doc.CreateTextNode(value is bool ? value.ToString().ToLower() : value.ToString()));
+                        contentElement.AppendChild(doc.CreateTextNode(value is bool ? value.ToString().ToLower() : Convert.ToString(value, CultureInfo.InvariantCulture)));
                     }
                 }
                 else if (value is SmsObjectId) AddSmsObjectId(doc, contentElement, (SmsObjectId)value);
@@ -2082,7 +2087,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
 
             if (xmlTree.Document != null && xmlTree.Document.FirstNode != null)
             {
-                var elements = xmlTree.Document.XPathSelectElements("/" + this.rootXmlTagname + "/" + path);
+                path = path.TrimStart('/');
+                var xpath = (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase) ? "/" + path : "/" + this.rootXmlTagname + "/" + path;
+                var elements = xmlTree.Document.XPathSelectElements(xpath);
                 if (elements.Any())
                 {
                     elements.Remove();
@@ -2185,7 +2192,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 {
                     return false;
                 }
-                if (relevantValues.Any(currentValue => !otherValue.Value.Contains(currentValue)))
+                if (otherValue.Value.Any(value => !relevantValues.Contains(value)))
                 {
                     return false;
                 }

@@ -120,7 +120,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.AreaId == null ? 0 : this.AreaId.GetHashCode();
         }
 
         #endregion

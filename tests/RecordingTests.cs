@@ -199,6 +199,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
 
             var clone = detail.Clone();
             Assert.Equal(detail.Status, clone.Status);
+            Assert.False(clone.IsRecording);
+            recording.DoPause();
+            var faultyClone = recording.Clone();
+            Assert.True(faultyClone.IsFaulty);
+            Assert.True(faultyClone.IsPaused);
+            Assert.True(faultyClone.RecordingStatusChanged);
             Assert.True(clone.Equals(detail));
             Assert.True(Detail(3, 0).Equals(Detail(3, 17)));
             Assert.False(Detail(3, 18).Equals(Detail(3, 17)));

@@ -277,7 +277,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 ConnectionId = ConnectionId,
                 status = status,
                 IsBos = IsBos,
-                hasbeenstopped = hasbeenstopped
+                hasbeenstopped = hasbeenstopped,
+                IsFaulty = IsFaulty,
+                IsPaused = IsPaused,
+                recordingStatusChanged = recordingStatusChanged,
+                recordingStarted = recordingStarted
             };
             return clone;
         }

@@ -41,6 +41,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.NotEqual(code, new MessageCodeExtended(1000, 10, 1, "<annex><zone>4</zone></annex>"));
             Assert.Equal(code, new MessageCodeExtended(code));
             Assert.True(code.CompareTo(new MessageCodeExtended(1000, 10, 1, "<annex><zone>4</zone></annex>")) < 0);
+            code.AnnexXmlValue = "<annex><zone>5</zone></annex>";
+            Assert.Equal(5, code.Annex.GetAnnexValue<int>("zone"));
         }
 
         [Fact]

@@ -57,6 +57,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
                 }
 
                 annexXmlValue = value;
+                annex = null;
             }
         }
 

@@ -66,6 +66,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
         {
             var comment = DownlinkComment();
             Assert.True(comment == DownlinkComment());
+            Assert.Single(new HashSet<LogbookComment> { comment, DownlinkComment() });
             Assert.False(comment == null);
             Assert.True(null != comment);
 
@@ -77,7 +78,10 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             otherIds.CentralSmsObjectIds.Add(User);
             Assert.False(comment.Equals(otherIds));
             otherIds.CentralSmsObjectIds = new List<SmsObjectId> { User };
-            Assert.True(comment.Equals(otherIds));
+            Assert.False(comment.Equals(otherIds));
+            var otherTexts = DownlinkComment();
+            otherTexts.AbbreviationLocationTexts.Add("hall");
+            Assert.False(comment.Equals(otherTexts));
 
             Assert.StartsWith("<LobookComment: Central:10100001/1/1/0/0/central Type:TrvbDownlinkComment", comment.ToString());
             comment.CentralSmsObjectIds.Add(User);

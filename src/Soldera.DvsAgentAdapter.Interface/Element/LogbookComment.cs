@@ -501,7 +501,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Hashing.Hash(LogbookEntryType, CommentTimeStamp, SmsObjectId, MessageCode, CommentString, EternalNumber);
         }
 
         public bool Equals(LogbookComment other)
@@ -528,7 +528,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
             if (CentralSmsObjectIds != null && other.CentralSmsObjectIds != null)
             {
-                if (CentralSmsObjectIds.Count != other.CentralSmsObjectIds.Count)
+                if (!CentralSmsObjectIds.SequenceEqual(other.CentralSmsObjectIds))
                 {
                     return false;
                 }
@@ -596,10 +596,16 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
             if (Abbreviations != null && other.Abbreviations != null)
             {
-                if (Abbreviations.Count != other.Abbreviations.Count)
+                if (!Abbreviations.SequenceEqual(other.Abbreviations))
                 {
                     return false;
                 }
+            }
+
+            if (AbbreviationLocationTexts != other.AbbreviationLocationTexts
+                && (AbbreviationLocationTexts == null || other.AbbreviationLocationTexts == null || !AbbreviationLocationTexts.SequenceEqual(other.AbbreviationLocationTexts)))
+            {
+                return false;
             }
 
             if (AbbreviationUpdateMode != other.AbbreviationUpdateMode)
@@ -619,10 +625,16 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
             if (Explanations != null && other.Explanations != null)
             {
-                if (Explanations.Count != other.Explanations.Count)
+                if (!Explanations.SequenceEqual(other.Explanations))
                 {
                     return false;
                 }
+            }
+
+            if (ExplanationLocationTexts != other.ExplanationLocationTexts
+                && (ExplanationLocationTexts == null || other.ExplanationLocationTexts == null || !ExplanationLocationTexts.SequenceEqual(other.ExplanationLocationTexts)))
+            {
+                return false;
             }
 
             if (ExplanationUpdateMode != other.ExplanationUpdateMode)

@@ -174,7 +174,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
                 }
                 else
                 {
-                    this.MetaStatus = (newstate.MetaStatus & MetaStatusBits.ChangableByEvent) | (this.MetaStatus & (MetaStatusBits)0x80000E0000000000UL);
+                    this.MetaStatus = (newstate.MetaStatus & MetaStatusBits.ChangableByEvent) | (this.MetaStatus & MetaStatusBits.MaskForNonBits);
                 }
 
                 // EventId
@@ -288,25 +288,25 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
 
                         if (changeSimpleActionMetaStatuses)
                         {
-                            long metaStatusSetMask =
-                                (doResetOldObjectActionOutstanding ? (long)MetaStatusBits.ObjectActionOutstanding : 0)
-                                | (doResetOldDeviceSetActionOutstanding ? (long)MetaStatusBits.DeviceSetActionOutstanding : 0)
-                                | (doResetOldStateActionOutstanding ? (long)MetaStatusBits.StateActionOutstanding : 0)
-                                | ((newstate.MessageCode.IsStateChanging && doResetOldAutoSwitchDoneMetaStatus) ? (long)MetaStatusBits.AutoSwitchDone : 0);
+                            MetaStatusBits metaStatusSetMask =
+                                (doResetOldObjectActionOutstanding ? MetaStatusBits.ObjectActionOutstanding : 0)
+                                | (doResetOldDeviceSetActionOutstanding ? MetaStatusBits.DeviceSetActionOutstanding : 0)
+                                | (doResetOldStateActionOutstanding ? MetaStatusBits.StateActionOutstanding : 0)
+                                | ((newstate.MessageCode.IsStateChanging && doResetOldAutoSwitchDoneMetaStatus) ? MetaStatusBits.AutoSwitchDone : 0);
 
-                            long metaStatusResetMask =
-                                (!doResetOldObjectActionOutstanding ? (long)MetaStatusBits.ObjectActionOutstanding : 0)
-                                | (!doResetOldDeviceSetActionOutstanding ? (long)MetaStatusBits.DeviceSetActionOutstanding : 0)
-                                | (!doResetOldStateActionOutstanding ? (long)MetaStatusBits.StateActionOutstanding : 0)
+                            MetaStatusBits metaStatusResetMask =
+                                (!doResetOldObjectActionOutstanding ? MetaStatusBits.ObjectActionOutstanding : 0)
+                                | (!doResetOldDeviceSetActionOutstanding ? MetaStatusBits.DeviceSetActionOutstanding : 0)
+                                | (!doResetOldStateActionOutstanding ? MetaStatusBits.StateActionOutstanding : 0)
                                 // Reset triggered by MSG-Update only
-                                | ((newstate.MessageCode.IsStateChanging && !doResetOldAutoSwitchDoneMetaStatus) ? (long)MetaStatusBits.AutoSwitchDone : 0)
+                                | ((newstate.MessageCode.IsStateChanging && !doResetOldAutoSwitchDoneMetaStatus) ? MetaStatusBits.AutoSwitchDone : 0)
                                 ;
 
                             // Do Reset of old SimpleAction-MetaStati
-                            this.SetMetaStatusBits((MetaStatusBits)metaStatusSetMask, (MetaStatusBits)metaStatusResetMask);
+                            this.SetMetaStatusBits(metaStatusSetMask, metaStatusResetMask);
 
                             Logger.DebugFormatFast("UpdateState(C): Set SimpleAction-MSBs for objId={0} dset={1}"
-                                + "  setMask={2} resetMask={3}", this.ParentStateCacheObject.Id, this.DeviceSet, ((MetaStatusBits)metaStatusSetMask).ToHexString(), ((MetaStatusBits)metaStatusResetMask).ToHexString());
+                                + "  setMask={2} resetMask={3}", this.ParentStateCacheObject.Id, this.DeviceSet, metaStatusSetMask.ToHexString(), metaStatusResetMask.ToHexString());
                         }
                     }
                 }

@@ -501,13 +501,13 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                         }
 
                         // Check if a detail has been removed by a refresh, therefore remove all details of this segment group with CONNECTID 0
-                        var checkmergeddetails = this.details.Where(x => x.ConnectionId == 0).ToList();
+                        var checkmergeddetails = this.details.Where(x => x.ConnectionId == RecordingDetail.NoConnectionId).ToList();
                         if (checkmergeddetails.Any())
                         {
                             foreach (var removedetail in checkmergeddetails)
                             {
                                 var seg = removedetail.Segment;
-                                var detail = this.details.FirstOrDefault(x => x.Segment == seg && x.ConnectionId != 0);
+                                var detail = this.details.FirstOrDefault(x => x.Segment == seg && x.ConnectionId != RecordingDetail.NoConnectionId);
                                 if (detail != null || (i > 1 && removedetail.Segment.Item == DummySegmentGroupItem))
                                 {
                                     Logger.DebugFormatFast("Set Detail:{0} to Faulty", removedetail);
@@ -596,7 +596,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                         entry.Start = DateTimeWithTimeZoneInfo.MinValue; // Force Stagg to generate a proper Starttime
                     }
 
-                    if (entry.ConnectionId == 0)
+                    if (entry.ConnectionId == RecordingDetail.NoConnectionId)
                     {
                         // we should NOT save entries with ConnectionId = 0 so that the details are being removed when ConnectionId has changed to > 0
                         // unless we have not seen the matching one in the details list
@@ -640,7 +640,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                     }
 
                     upd.Stop = entry.Stop;
-                    if (upd.ConnectionId == 0)
+                    if (upd.ConnectionId == RecordingDetail.NoConnectionId)
                     {
                         Logger.DebugFormatFast("UpdateDetail rec:{0} Set ConnectionId to {1}", this, entry.ConnectionId);
                         upd.ConnectionId = entry.ConnectionId;
@@ -648,7 +648,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                     else if (forceConnectionId0)
                     {
                         Logger.DebugFormatFast("UpdateDetail rec:{0} Force Reset ConnectionId to 0", this);
-                        upd.ConnectionId = 0;
+                        upd.ConnectionId = RecordingDetail.NoConnectionId;
                     }
 
                     if (resetStop)
@@ -719,7 +719,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             {
                 foreach (var detail in this.details)
                 {
-                    detail.ConnectionId = 0;
+                    detail.ConnectionId = RecordingDetail.NoConnectionId;
                 }
             }
         }

@@ -1530,11 +1530,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                     {
                         return DateTimeWithTimeZoneInfo.FromTransferStringWithException(node.Value);
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
                         if (defaultDateValue == DefaultDateValue.ThrowException)
                         {
-                            throw e;
+                            throw;
                         }
                         return defaultValue;
                     }

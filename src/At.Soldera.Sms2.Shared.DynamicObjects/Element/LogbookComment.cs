@@ -278,7 +278,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
             bool commentedDownlinkBelongingToUplink = false)
         {
-            var x = new LogbookComment
+            return new LogbookComment
             {
                 InitiationData = initiationData,
                 CentralSmsObjectIds = centralSmsObjectIds,
@@ -308,7 +308,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 CommentingDownlinkAtTriggering = true,
                 CommentedDownlinkBelongingToUplink = commentedDownlinkBelongingToUplink
             };
-            return x;
         }
 
         public static LogbookComment CreateLogbookCommentForAddLogbookCommentForDownlink(
@@ -332,7 +331,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             int downlinkLogbookMode,
             bool commentedDownlinkBelongingToUplink = false)
         {
-            var x = new LogbookComment
+            return new LogbookComment
             {
                 UpdateForMidAsStrg = updateForMidAsStrg,
                 InitiationData = initiationData,
@@ -355,7 +354,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 DownlinkLogbookMode = downlinkLogbookMode,
                 CommentedDownlinkBelongingToUplink = commentedDownlinkBelongingToUplink
             };
-            return x;
         }
 
         public static LogbookComment CreateLogbookCommentForAddLogbookCommentForUplink(
@@ -376,7 +374,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             EventId uplinkEventId,
             int uplinkLogbookMode)
         {
-            var x = new LogbookComment
+            return new LogbookComment
             {
                 UpdateForMidAsStrg = updateForMidAsStrg,
                 InitiationData = initiationData,
@@ -396,7 +394,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 UplinkEventId = uplinkEventId,
                 UplinkLogbookMode = uplinkLogbookMode
             };
-            return x;
         }
 
         public static LogbookComment CreateLogbookCommentForAddLogbookCommentForFreeComment(
@@ -424,7 +421,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
 
             )
         {
-            var x = new LogbookComment
+            return new LogbookComment
             {
                 UpdateForMidAsStrg = updateForMidAsStrg,
                 InitiationData = initiationData,
@@ -448,7 +445,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 AlarmCount = alarmCount,
                 AlarmCountUpdateMode = alarmCounterUpdateMode
             };
-            return x;
         }
 
         public static bool operator !=(LogbookComment left, LogbookComment right)

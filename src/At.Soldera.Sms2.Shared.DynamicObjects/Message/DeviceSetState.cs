@@ -601,8 +601,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         {
             get
             {
-                var t = this.MessageCode;
-
                 return this.MessageCode.IsStateChanging;
             }
         }
@@ -1053,7 +1051,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             }
             else
             {
-                return this.CompareTo((DeviceSetState) obj);
+                return this.CompareTo(dsState);
             }
         }
 

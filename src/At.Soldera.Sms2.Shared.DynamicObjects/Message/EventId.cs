@@ -129,7 +129,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         {
             int result = 0;
             result ^= (this.SequenceNumber + 0x18) << 2;
-            result ^= ((int)this.Date.GetHashCode()) << 4;
+            result ^= this.Date.GetHashCode() << 4;
             result ^= this.GeneratorCustomer;
             result ^= this.GeneratorSite;
             return result;

@@ -286,9 +286,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         ///   <c>true</c> if the specified flag is set; otherwise, <c>false</c>.</returns>
         public bool IsInitiationFlagSet(InitiationFlags flag)
         {
-            InitiationFlags res = Flags;
-            res = (InitiationFlags)((byte)res | (byte)flag);
-            return (res == Flags);
+            return (Flags | flag) == Flags;
         }
 
         /// <summary>
@@ -421,7 +419,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         public override bool Equals(object obj)
         {
             InitiationData other = obj as InitiationData;
-            if (other == (InitiationData)null)
+            if (other == null)
             {
                 return false;
             }

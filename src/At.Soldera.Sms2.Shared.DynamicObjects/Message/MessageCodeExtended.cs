@@ -154,11 +154,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         /// <returns>comparing result</returns>
         public static bool operator !=(MessageCodeExtended left, MessageCodeExtended right)
         {
-            if (ReferenceEquals(left, null))
-            {
-                return !ReferenceEquals(right, null);
-            }
-
             return !left.Equals(right);
         }
 

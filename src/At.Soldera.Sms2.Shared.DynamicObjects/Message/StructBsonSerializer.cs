@@ -29,14 +29,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             if (underlyingtype != null)
             {
                 //Enum ! da ein Enum bei GetFields auch das backing Field enum_value__ liefert
-                GetFields(nominalType);
-                
                 var propfields = GetFields(nominalType);
                 if(propfields.Count() == 2 && propfields[1].Name.ToLower() == "value")
                 {
                     //Nullable Type
                     var valueProp = nominalType.GetProperty("Value");
-                    var props = nominalType.GetProperties();
                     var internalvalue = value == null ? null : valueProp.GetValue(value,null);
 
                     if (internalvalue == null)
@@ -57,15 +54,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             foreach (var fieldInfo in fields)
             {
                 bsonWriter.WriteName(fieldInfo.Name);
-                try
-                {
-                    BsonSerializer.Serialize(bsonWriter, fieldInfo.FieldType, fieldInfo.GetValue(value));
-                }
-                catch (Exception ex)
-                {
-                    throw ex;
-                }
-                
+                BsonSerializer.Serialize(bsonWriter, fieldInfo.FieldType, fieldInfo.GetValue(value));
             }
 
             bsonWriter.WriteEndDocument();

@@ -42,7 +42,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             {
                 if (DeviceSetState != null)
                 {
-                    var ms = DeviceSetState.MessageCode;
                     return DeviceSetState.MessageCode.IsStateChanging;
                 }
                 return false;
@@ -58,7 +57,6 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
             {
                 if (DeviceSetState != null)
                 {
-                    var ms = DeviceSetState.MessageCode;
                     return DeviceSetState.MessageCode.IsNonStateChanging;
                 }
                 return false;

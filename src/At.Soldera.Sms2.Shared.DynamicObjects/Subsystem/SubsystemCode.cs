@@ -138,12 +138,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Subsystem
 
         public int CompareTo(SubsystemCode other)
         {
-            var otherSubsytemCode = other;
-            if (otherSubsytemCode == null)
+            if (other == null)
             {
                 throw new ArgumentException("Object is not a SubsystemCode");
             }
-            return this.Value.CompareTo(otherSubsytemCode.Value);
+            return this.Value.CompareTo(other.Value);
         }
         #endregion
 

@@ -79,15 +79,14 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Subsystem
 
         public int CompareTo(SubsystemVendor other)
         {
-            var otherSubsytemVendor = other;
-            if (otherSubsytemVendor == null)
+            if (other == null)
             {
                 throw new ArgumentException("Object is not a SubsystemVendor");
             }
-	        var retInit = this.Value.CompareTo(otherSubsytemVendor.Value);
+	        var retInit = this.Value.CompareTo(other.Value);
 	        if (retInit == 0)
 	        {
-		        retInit = this.Name.CompareTo(otherSubsytemVendor.Name);
+		        retInit = this.Name.CompareTo(other.Name);
 	        }
 	        return retInit;
         }

@@ -823,19 +823,19 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
 
 
                     var actionType = xElement.Element("ActionType");
-                    var analogInitiationActionType = ActionType.Undefined;
+                    var parsedActionType = ActionType.Undefined;
                     if (actionType != null
-                        && Enum.TryParse(actionType.Value, out analogInitiationActionType))
+                        && Enum.TryParse(actionType.Value, out parsedActionType))
                     {
-                        returnValue.DeviceSetState.InitiationData.ActionType = analogInitiationActionType;
+                        returnValue.DeviceSetState.InitiationData.ActionType = parsedActionType;
                     }
 
                     var flags = xElement.Element("Flags");
-                    var analogInitiationFlags = InitiationFlags.None;
+                    var parsedFlags = InitiationFlags.None;
                     if (flags != null
-                        && Enum.TryParse(flags.Value, out analogInitiationFlags))
+                        && Enum.TryParse(flags.Value, out parsedFlags))
                     {
-                        returnValue.DeviceSetState.InitiationData.Flags = analogInitiationFlags;
+                        returnValue.DeviceSetState.InitiationData.Flags = parsedFlags;
                     }
                 }
                 else if (xElement.Name == "EventIdDate")

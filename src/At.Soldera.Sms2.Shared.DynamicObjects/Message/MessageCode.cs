@@ -16,8 +16,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
     /// <summary>
     /// Die Identifikation der Downlink SMS2 Nachrichtentypen
     /// </summary>
-    public static readonly Int32 DownlinkSms2Category = 200000;
-    public static readonly Int32 DownlinkSms1Category = 100000;
+    public static readonly Int32 DownlinkSms2Category = (Int32)MessageCodeCategory.Downlink;
+    public static readonly Int32 DownlinkSms1Category = (Int32)MessageCodeCategory.DownlinkSms1;
 
     private static readonly MessageCode EmptyMessageCode = new MessageCode(-1, -1, -1);
 
@@ -28,7 +28,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
 
     public static MessageCode UnkownState
     {
-      get { return new MessageCode(3000, 0, 0); }
+      get { return new MessageCode((Int32)MessageCodeCategory.UnkownState, 0, 0); }
     }
 
     public static MessageCode Created

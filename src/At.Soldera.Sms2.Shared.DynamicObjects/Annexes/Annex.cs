@@ -236,6 +236,22 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
             }
         }
 
+        /// <summary>
+        /// Makes the absolute XPath of an annex path given without a leading "/"; the root's name as
+        /// the path's first step is not added again.
+        /// </summary>
+        /// <param name="path">The path.</param>
+        /// <returns>The XPath from the document's root.</returns>
+        private string ToRootedXPath(string path)
+        {
+            if (!string.IsNullOrEmpty(this.rootXmlTagname) && (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase))
+            {
+                return "/" + path;
+            }
+
+            return "/" + this.rootXmlTagname + "/" + path;
+        }
+
         private struct AnnexValueElement<T>
         {
             public XElement XElement { get; private set; }
@@ -1516,11 +1532,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                     path = path.Substring(1);
                 }
 
-                var xpath = "/" + this.rootXmlTagname + "/" + path;
-                if (path == "*" || (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase))
-                {
-                    xpath = "/" + path;
-                }
+                var xpath = path == "*" ? "/" + path : this.ToRootedXPath(path);
 
                 var nodes = this.xmlTree.Document.XPathSelectElements(xpath);
 
@@ -1613,16 +1625,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                     path = path.Substring(1);
                 }
 
-                string xpath;
-                if (path == "*" || !string.IsNullOrEmpty(rootXmlTagname) && (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase))
-                {
-                    xpath = "/" + path;
-                }
-                else
-                {
-
-                    xpath = "/" + this.rootXmlTagname + "/" + path;
-                }
+                var xpath = path == "*" ? "/" + path : this.ToRootedXPath(path);
 
                 var nodes = this.xmlTree.Document.XPathSelectElements(xpath);
 
@@ -2088,7 +2091,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
             if (xmlTree.Document != null && xmlTree.Document.FirstNode != null)
             {
                 path = path.TrimStart('/');
-                var xpath = (path + "/").StartsWith(this.rootXmlTagname + "/", StringComparison.InvariantCultureIgnoreCase) ? "/" + path : "/" + this.rootXmlTagname + "/" + path;
+                var xpath = this.ToRootedXPath(path);
                 var elements = xmlTree.Document.XPathSelectElements(xpath);
                 if (elements.Any())
                 {

@@ -512,22 +512,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 return false;
             }
 
-            if (CentralSmsObjectIds == null && other.CentralSmsObjectIds != null)
+            if (!ListsEqual(CentralSmsObjectIds, other.CentralSmsObjectIds))
             {
                 return false;
-            }
-
-            if (CentralSmsObjectIds != null && other.CentralSmsObjectIds == null)
-            {
-                return false;
-            }
-
-            if (CentralSmsObjectIds != null && other.CentralSmsObjectIds != null)
-            {
-                if (!CentralSmsObjectIds.SequenceEqual(other.CentralSmsObjectIds))
-                {
-                    return false;
-                }
             }
 
             if (LogbookEntryType != other.LogbookEntryType)
@@ -580,26 +567,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 return false;
             }
 
-            if (Abbreviations == null && other.Abbreviations != null)
+            if (!ListsEqual(Abbreviations, other.Abbreviations))
             {
                 return false;
             }
 
-            if (Abbreviations != null && other.Abbreviations == null)
-            {
-                return false;
-            }
-
-            if (Abbreviations != null && other.Abbreviations != null)
-            {
-                if (!Abbreviations.SequenceEqual(other.Abbreviations))
-                {
-                    return false;
-                }
-            }
-
-            if (AbbreviationLocationTexts != other.AbbreviationLocationTexts
-                && (AbbreviationLocationTexts == null || other.AbbreviationLocationTexts == null || !AbbreviationLocationTexts.SequenceEqual(other.AbbreviationLocationTexts)))
+            if (!ListsEqual(AbbreviationLocationTexts, other.AbbreviationLocationTexts))
             {
                 return false;
             }
@@ -609,26 +582,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 return false;
             }
 
-            if (Explanations == null && other.Explanations != null)
+            if (!ListsEqual(Explanations, other.Explanations))
             {
                 return false;
             }
 
-            if (Explanations != null && other.Explanations == null)
-            {
-                return false;
-            }
-
-            if (Explanations != null && other.Explanations != null)
-            {
-                if (!Explanations.SequenceEqual(other.Explanations))
-                {
-                    return false;
-                }
-            }
-
-            if (ExplanationLocationTexts != other.ExplanationLocationTexts
-                && (ExplanationLocationTexts == null || other.ExplanationLocationTexts == null || !ExplanationLocationTexts.SequenceEqual(other.ExplanationLocationTexts)))
+            if (!ListsEqual(ExplanationLocationTexts, other.ExplanationLocationTexts))
             {
                 return false;
             }
@@ -699,6 +658,14 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Compares two lists item by item; null equals only null.
+        /// </summary>
+        private static bool ListsEqual<T>(List<T> left, List<T> right)
+        {
+            return left == null ? right == null : right != null && left.SequenceEqual(right);
         }
 
         public override bool Equals(object obj)

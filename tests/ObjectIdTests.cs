@@ -49,6 +49,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.True(id.CompareTo(new SmsObjectId(10600001, 11, 2, 2, 3, "cam-7")) < 0);
             Assert.Equal(0, id.CompareTo((object)Camera()));
             Assert.Throws<ArgumentException>(() => id.CompareTo((object)"cam-7"));
+            var noItem = new SmsObjectId { AddrSystem = 10600001, ObjectTypeId = 11 };
+            Assert.True(noItem.CompareTo(id) < 0);
+            Assert.True(id.CompareTo(noItem) > 0);
         }
 
         [Fact]
@@ -73,6 +76,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             id.System = new SubsystemCode(SubsystemVendor.SOLDERA, SubsystemType.Access, 5);
             Assert.Equal(10100005, id.AddrSystem);
             Assert.Throws<ArgumentNullException>(() => id.System = null);
+
+            id.AddrSystem = 10600001;
+            Assert.Equal(SubsystemType.DigitalVideo, id.System.Type);
         }
 
         [Fact]
@@ -94,6 +100,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.False(id.Equals(new SmsElementObjectId(Camera(), 4, 6)));
             Assert.True(id.CompareTo(new SmsElementObjectId(Camera(), 6, 0)) < 0);
             Assert.True(id.CompareTo(new SmsElementObjectId(Camera(), 5, 7)) < 0);
+            Assert.True(new SmsElementObjectId { AddrSystem = 10600001, ObjectTypeId = 11 }.CompareTo(id) < 0);
+
+            SmsObjectId asBase = id;
+            Assert.False(asBase == new SmsElementObjectId(Camera(), 4, 6));
+            Assert.False(asBase.Equals((SmsObjectId)new SmsElementObjectId(Camera(), 4, 6)));
         }
     }
 }

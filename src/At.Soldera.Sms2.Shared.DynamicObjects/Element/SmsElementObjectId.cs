@@ -130,7 +130,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 result = this.ObjectTypeId.CompareTo(obj.ObjectTypeId);
                 if (result == 0)
                 {
-                    result = this.Item.CompareTo(obj.Item);
+                    result = string.Compare(this.Item, obj.Item);
                     if (result == 0)
                     {
                         result = this.Instance.CompareTo(obj.Instance);
@@ -178,6 +178,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
             }
 
             return false;
+        }
+
+        public override bool Equals(SmsObjectId otherobj)
+        {
+            return this.Equals(otherobj as SmsElementObjectId);
         }
 
         [SuppressMessage("Microsoft.Usage", "CA2231:OverloadOperatorEqualsOnOverridingValueTypeEquals")]

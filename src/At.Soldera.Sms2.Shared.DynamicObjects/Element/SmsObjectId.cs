@@ -28,7 +28,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
         [XmlIgnore]
         public SubsystemCode System
         {
-            get { return this.system ?? (this.system = new SubsystemCode(this.AddrSystem)); }
+            get { return this.system != null && this.system.Value == this.AddrSystem ? this.system : (this.system = new SubsystemCode(this.AddrSystem)); }
             set
             {
                 if (value == null)
@@ -266,7 +266,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 result = this.ObjectTypeId.CompareTo(obj.ObjectTypeId);
                 if (result == 0)
                 {
-                    result = this.Item.CompareTo(obj.Item);
+                    result = string.Compare(this.Item, obj.Item);
                     if (result == 0)
                     {
                         result = this.Instance.CompareTo(obj.Instance);
@@ -296,7 +296,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "System.Object")]
-        public bool Equals(SmsObjectId otherobj)
+        public virtual bool Equals(SmsObjectId otherobj)
         {
             if (ReferenceEquals(otherobj, null))
             {

@@ -60,6 +60,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.True(uplink != new Uplink { SmsObjectId = Camera(2), DeviceSetState = State(1000) });
             Assert.True(uplink.CompareTo(new SmsEvent { SmsObjectId = Camera(), DeviceSetState = State(1001) }) < 0);
             Assert.Throws<ArgumentException>(() => uplink.CompareTo((object)"event"));
+            Assert.True(new SmsEvent().CompareTo(uplink) < 0);
+            Assert.True(uplink.CompareTo(new SmsEvent { SmsObjectId = Camera() }) > 0);
         }
 
         [Fact]

@@ -120,11 +120,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
 
         public int CompareTo(SmsEvent obj)
         {
-            var result = this.SmsObjectId.CompareTo(obj.SmsObjectId);
+            var result = Comparer<SmsObjectId>.Default.Compare(this.SmsObjectId, obj.SmsObjectId);
 
             if (result == 0)
             {
-                result = this.DeviceSetState.CompareTo(obj.DeviceSetState);              
+                result = Comparer<DeviceSetState>.Default.Compare(this.DeviceSetState, obj.DeviceSetState);              
             }
 
             return result;

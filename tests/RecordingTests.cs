@@ -143,6 +143,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Equal(detail, clone.Details.Single());
             Assert.NotSame(detail, clone.Details.Single());
             Assert.False(entry.Equals(Entry()));
+            Assert.False(Entry().Clone().Changed);
 
             Assert.True(entry.RemoveDetail(detail));
             Assert.False(entry.RemoveDetail(detail));

@@ -754,8 +754,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 recordingstate = this.recordingstate,
                 sink = this.sink,
                 Additional = this.Additional,
-                BosSink = this.BosSink,
-                NonBosSink = this.NonBosSink,
+                bosSink = this.bosSink,
+                nonBosSink = this.nonBosSink,
                 Context = this.Context,
                 TriggerEvent = this.TriggerEvent,
                 RecordType = this.RecordType,
@@ -769,9 +769,12 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Element
                 IsPermanentRecording = this.IsPermanentRecording
             };
 
-            foreach (var item in this.details)
+            lock (this.locklist)
             {
-                clone.details.Add(item.Clone());
+                foreach (var item in this.details)
+                {
+                    clone.details.Add(item.Clone());
+                }
             }
 
             return clone;

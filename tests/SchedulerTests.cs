@@ -93,6 +93,10 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.True(context.CompareTo(Context(TimeSpan.Zero, SchedulerDriverContext.StatusUpdateType.LayerRequest)) < 0);
             Assert.True(context.CompareTo(new SchedulerDriverContext(new SmsObjectId(10600002, 11, 1, 2, 3, "cam-7"), now)) < 0);
             Assert.StartsWith("O:10600001/11/1/2/3/cam-7 T:", context.ToString());
+            Assert.False(context.Equals((object)"context"));
+            Assert.Throws<ArgumentException>(() => context.CompareTo((object)"context"));
+            Assert.True(new SchedulerDriverContext(null, now).CompareTo(context) < 0);
+            Assert.True(context.CompareTo(new SchedulerDriverContext(null, now)) > 0);
         }
     }
 }

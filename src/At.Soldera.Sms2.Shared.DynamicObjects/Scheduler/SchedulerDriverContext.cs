@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.Serialization;
 using At.Soldera.Sms2.Shared.Base;
@@ -193,7 +194,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Scheduler
         return -1;
       }
 
-      var compRet = Owner.CompareTo(obj.Owner);
+      var compRet = Comparer<SmsObjectId>.Default.Compare(Owner, obj.Owner);
       if (compRet == 0)
       {
         compRet = UpdateType.CompareTo(obj.UpdateType);
@@ -208,7 +209,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Scheduler
 
     public Int32 CompareTo(Object other)
     {
-      var mObj = (SchedulerDriverContext)other;
+      var mObj = other as SchedulerDriverContext;
 
       if (mObj == null)
         throw new ArgumentException("Object is not a SchedulerDriverContext");
@@ -263,7 +264,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Scheduler
 
     public override Boolean Equals(Object obj)
     {
-      return Equals((SchedulerDriverContext)obj);
+      return Equals(obj as SchedulerDriverContext);
     }
     #endregion
 

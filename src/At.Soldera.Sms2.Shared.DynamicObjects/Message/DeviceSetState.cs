@@ -663,7 +663,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Message
         {
             get
             {
-                return this.AllowedDownlinks.HasNoItems();
+                return this.AllowedDownlinks != null;
             }
 
             set

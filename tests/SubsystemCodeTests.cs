@@ -43,6 +43,9 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Equal(10100042, code.Value);
             code.Vendor = new SubsystemVendor(2, "x");
             Assert.Equal(20100042, code.Value);
+
+            var fresh = new SubsystemCode(10600001) { Vendor = new SubsystemVendor(2, "x") };
+            Assert.Equal(20600001, fresh.Value);
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Subsystem
             set
             {
                 this.vendor = value;
-                Value = this.vendor.Value * (int)Math.Pow(10, 7) + this.type.GetHashCode() * (int)Math.Pow(10, 5) + this.number;
+                Value = this.vendor.Value * (int)Math.Pow(10, 7) + this.Type.GetHashCode() * (int)Math.Pow(10, 5) + this.number;
             }
         }
 

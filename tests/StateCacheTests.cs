@@ -6,6 +6,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
     using At.Soldera.Sms2.Shared.DynamicObjects.Element;
     using At.Soldera.Sms2.Shared.DynamicObjects.Message;
     using At.Soldera.Sms2.Shared.DynamicObjects.StateCache;
+    using At.Soldera.Sms2.Shared.Utils.Collections;
     using Xunit;
 
     public class StateCacheTests
@@ -54,6 +55,19 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             var snapshot = new SmsState(camera);
             Assert.Equal(Camera(), snapshot.SmsObjectId);
             Assert.Empty(snapshot.States);
+
+            camera.States.Add(state);
+            camera.States.Clear();
+            state.UpdateState(camera, State(Alarm), EventIdUpdateMode.TakeEventIdFromNewState);
+            Assert.Single(changed);
+
+            camera.States = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState> { state };
+            state.UpdateState(camera, State(Normal), EventIdUpdateMode.TakeEventIdFromNewState);
+            Assert.Equal(2, changed.Count);
+            camera.States = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState>();
+            camera.States.Add(State(Normal));
+            state.UpdateState(camera, State(Alarm), EventIdUpdateMode.TakeEventIdFromNewState);
+            Assert.Equal(2, changed.Count);
         }
 
         [Fact]
@@ -72,6 +86,11 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.True(camera == new StateCacheObject { Id = Camera() });
             Assert.False(camera == new StateCacheObject { Id = Camera(4) });
             Assert.True(camera.CompareTo(new StateCacheObject { Id = Camera(4) }) < 0);
+
+            var hash = camera.GetHashCode();
+            camera.Id = Camera(4);
+            Assert.Equal(new StateCacheObject { Id = Camera(4) }.GetHashCode(), camera.GetHashCode());
+            Assert.NotEqual(hash, camera.GetHashCode());
         }
 
         [Fact]

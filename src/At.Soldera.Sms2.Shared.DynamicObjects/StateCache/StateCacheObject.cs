@@ -95,16 +95,43 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
 				}
 
 				id = value;
+				hashCode = null;
 				this.OnPropertyChanged("Id");
 			}
 		}
+
+		private ThreadSafeDispatcherAwareObservableCollection<StateCacheState> states;
 
 		/// <summary>
 		/// State list
 		/// </summary>
 		[CustomProtoMember(Order = 2, IsRequired = false)]
 		[DataMember]
-		public ThreadSafeDispatcherAwareObservableCollection<StateCacheState> States { get; set; }
+		public ThreadSafeDispatcherAwareObservableCollection<StateCacheState> States
+		{
+			get { return states; }
+			set
+			{
+				if (states != null)
+				{
+					states.CollectionChanged -= this.StatesCollectionChanged;
+					foreach (var scs in states)
+					{
+						scs.StateChanged -= this.StateCacheStateStateChanged;
+					}
+				}
+
+				states = value;
+				if (states != null)
+				{
+					states.CollectionChanged += this.StatesCollectionChanged;
+					foreach (var scs in states)
+					{
+						scs.StateChanged += this.StateCacheStateStateChanged;
+					}
+				}
+			}
+		}
 
 		/// <summary>
 		/// Valid
@@ -134,7 +161,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
 		/// </summary>
 		public StateCacheObject()
 		{
-			States = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState>();
+			states = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState>();
 			States.CollectionChanged += this.StatesCollectionChanged;
 			validuntil = DateTimeWithTimeZoneInfo.MaxValue;
 		}

@@ -11,5 +11,15 @@ namespace At.Soldera.Sms2.Shared.Utils.Collections
     [Serializable]
     public class ThreadSafeDispatcherAwareObservableCollection<T> : ObservableCollection<T>
     {
+        /// <summary>
+        /// Removes the items one by one, so that each removal names the item it removes.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            while (this.Count > 0)
+            {
+                this.RemoveAt(this.Count - 1);
+            }
+        }
     }
 }

@@ -180,6 +180,8 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Equal(
                 new[] { new KeyValuePair<string, string>("annex.a.b", "3"), new KeyValuePair<string, string>("annex.c", "x") },
                 copy.TagValues);
+            Assert.True(copy.RemoveAnnexPath("c"));
+            Assert.Equal(new[] { new KeyValuePair<string, string>("annex.a.b", "3") }, copy.TagValues);
 
             var incident = Annex.Create("incident").AddValue("incidentNo", 4711).AddValue("site", 7);
             Assert.Equal(4711, incident.GetAnnexValue<int>("incidentNo"));
@@ -227,6 +229,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Tests
             Assert.Contains("<a>", Annex.Create("annex", true).AddValue("a", DateTime.Now).ToXmlString());
             var time = new DateTime(2026, 12, 10, 12, 0, 0);
             Assert.Equal(time, Annex.Create("annex", true).AddValue("a", time).GetAnnexValue<DateTime>("a"));
+            Assert.Equal(time, Annex.Create("annex", true).AddValue("a", time).CopyAnnex().GetAnnexValue<DateTime>("a"));
         }
 
         [Fact]

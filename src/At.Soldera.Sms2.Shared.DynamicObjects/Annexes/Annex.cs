@@ -1780,6 +1780,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
             var isArray = value.GetType().IsArray;
             var isGenericEnumerable = IsGenericEnumerable(value.GetType(), out genericEnum);
 
+            this.tagValues = null;
             var doc = this.xmlTree.ToXmlDocument();
             if (isArray || isGenericEnumerable)
             {
@@ -2096,6 +2097,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
                 if (elements.Any())
                 {
                     elements.Remove();
+                    this.tagValues = null;
                     return true;
                 }
             }
@@ -2110,7 +2112,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.Annexes
         public Annex CopyAnnex()
         {
             var xmlString = this.ToXmlString();
-            return new Annex(xmlString, "annex", false);
+            return new Annex(xmlString, "annex", this.allowDateTime);
         }
 
 

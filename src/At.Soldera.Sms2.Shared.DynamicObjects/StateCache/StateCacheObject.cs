@@ -161,8 +161,7 @@ namespace At.Soldera.Sms2.Shared.DynamicObjects.StateCache
 		/// </summary>
 		public StateCacheObject()
 		{
-			states = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState>();
-			States.CollectionChanged += this.StatesCollectionChanged;
+			States = new ThreadSafeDispatcherAwareObservableCollection<StateCacheState>();
 			validuntil = DateTimeWithTimeZoneInfo.MaxValue;
 		}
 
